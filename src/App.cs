@@ -10,13 +10,11 @@ namespace PostInstallationWizard
     using Enterprise.Common.Services;
     using Enterprise.Common.Threading;
     using Enterprise.Installation.PostInstallationWizard;
-    using Enterprise.Ui.Mmc.Presentation;
     using Enterprise.Ui.Mmc.Presentation.Dialogs.Closers;
     using Enterprise.Ui.Mmc.Presentation.Navigation.ViewModel;
     using Kse.Containers;
     using Kse.Containers.Piw;
     using Resources.Strings;
-    using PostInstallationWizard.Ui.Commands;
     using System;
     using System.Linq;
     using System.Windows;
@@ -42,6 +40,9 @@ namespace PostInstallationWizard
         private readonly ILiteContainer _container;
 
         private readonly IEagerObjectsInitializer _eagerObjectsInitializer;
+
+        [STAThread]
+        public static void Main() => new App().Run();
 
         public App()
             : base(
