@@ -58,9 +58,9 @@ namespace PostInstallationWizard
 
             // Unhandled exceptions from any thread are written to the emergency logger; a
             // non-Exception object is passed on as null.
-            AppDomain.CurrentDomain.UnhandledException += (_, exception) =>
+            AppDomain.CurrentDomain.UnhandledException += (_, args) =>
                 {
-                    StartupEmergencyLogger.WriteException(exception.ExceptionObject as Exception);
+                    StartupEmergencyLogger.WriteException(args.ExceptionObject as Exception);
                 };
         }
 
