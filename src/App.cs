@@ -73,7 +73,7 @@ namespace PostInstallationWizard
             {
                 ClrBugWalkaround.DoWalkaround<RemoteProviderEvent>();
 
-                PiwContainerDeclaration lite = new PiwContainerDeclaration(
+                PiwContainerDeclaration declaration = new PiwContainerDeclaration(
                       _container,
                       _eagerObjectsInitializer,
                       this,
@@ -88,7 +88,7 @@ namespace PostInstallationWizard
                 // view model.
                 _container.OnProvidersRegistrationIsComplete();
 
-                return lite.RootWindowViewModel();
+                return declaration.RootWindowViewModel();
             }
         }
 
@@ -113,14 +113,14 @@ namespace PostInstallationWizard
         {
             ILiteContainer container = CreateContainer(liteContainerFactory);
 
-            var lite = new ReactiveTestsDefaultContainer(container, null);
+            var defaultContainer = new ReactiveTestsDefaultContainer(container, null);
 
             // The default container is built and sealed once per process through the static
             // initializer, before any App constructor runs, because the base constructor call
             // needs its application facade.
             container.OnProvidersRegistrationIsComplete();
 
-            return lite;
+            return defaultContainer;
         }
 
         private static ILiteContainer CreateContainer(ILiteContainerFactory liteContainerFactory)
